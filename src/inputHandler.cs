@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.InputSystem;
+public class inputHandler : MonoBehaviour
+{
+    
+
+    private Camera _mainCamera;
+    public manageBoard Logic;
+    private void Awake()
+    {
+        _mainCamera = Camera.main;
+    }
+
+    public void OnClick(InputAction.CallbackContext context)
+    {
+        
+        // Input actions fire started, performed and canceled; acting only on started handles each
+        // click once.
+        if (!context.started) return;
+        var _ray = _mainCamera.ScreenPointToRay(Mouse.current.position.ReadValue());
+        // Uses a 2D ray hit, so only objects with a 2D collider can be clicked.
+        var h = Physics2D.GetRayIntersection(_ray);
+        if (!h.collider) { return; }
+        Logic.handleClicks(h.collider.gameObject);
+
+    }
+
+    public void QuitApplication()
+    {
+        Application.Quit();
+    }
+}
