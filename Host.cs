@@ -91,7 +91,7 @@ public static class Host
     }
 
     // Calls the named message on the scripts of active objects in the scene.
-    public static void Send(string message)
+    static void Send(string message)
     {
         foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
