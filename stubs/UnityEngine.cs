@@ -46,7 +46,6 @@ namespace UnityEngine
             if (obj is GameObject gameObject)
             {
                 GameObject.scene.Remove(gameObject);
-                gameObject.transform.parent?.children.Remove(gameObject.transform);
                 foreach (GameObject part in gameObject.tree(false))
                 {
                     part.destroyed = true;
@@ -144,7 +143,6 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Vector3 localScale = new Vector3(1, 1, 1);
-        internal Transform parent;
         internal List<Transform> children = new List<Transform>();
 
         public Transform GetChild(int index) => children[index];
@@ -152,15 +150,13 @@ namespace UnityEngine
         public void SetParent(Transform newParent)
         {
             GameObject.scene.Remove(gameObject);
-            parent?.children.Remove(this);
-            parent = newParent;
             newParent.children.Add(this);
         }
     }
 
     public class Material
     {
-        public Color color = Color.white;
+        public Color color;
     }
 
     public class Renderer : Component
