@@ -155,6 +155,13 @@ public class manageBoard : MonoBehaviour
                             isP1Turn = false;
                             p2Count -= 1;
                         }
+                    } else if (newTileX == 4 || newTileX == -4){
+                        // A crowned piece's double jump goes back and then forward, over two
+                        // pieces on the row behind it.
+                        Destroy(GameObject.Find($"Piecep2_{x + newTileX / 4}_{y - 1}"));
+                        Destroy(GameObject.Find($"Piecep2_{x + 3 * newTileX / 4}_{y - 1}"));
+                        isP1Turn = false;
+                        p2Count -= 2;
                     }
                     // The new piece is spawned before the crown lookup, because the Find below
                     // looks for it by its new name.
@@ -174,6 +181,11 @@ public class manageBoard : MonoBehaviour
                             isP1Turn = true;
                             p1Count -= 1;
                         }
+                    } else if (newTileX == 4 || newTileX == -4){
+                        Destroy(GameObject.Find($"Piecep1_{x + newTileX / 4}_{y + 1}"));
+                        Destroy(GameObject.Find($"Piecep1_{x + 3 * newTileX / 4}_{y + 1}"));
+                        isP1Turn = true;
+                        p1Count -= 2;
                     }
                     spawnPiece(clickedObject, p2PiecePrefab, 2, selectedPiece.GetComponent<Piece>().isCrowned);
                     // Player 2 crowning

@@ -144,6 +144,22 @@ public class GameTests
         Assert.Equal("1,6", highlighted());
         click(1, 6);
         Assert.True(crownShows("Piecep1_1_6"));
+
+        // A double jump, back and then forward, takes both jumped pieces, for either player.
+        remove("Piecep2_5_6");
+        board.isP1Turn = true;
+        click(1, 6);
+        Assert.Equal("0,7 3,4 5,6", highlighted());
+        click(5, 6);
+        Assert.False(GameObject.Find("Piecep2_2_5") || GameObject.Find("Piecep2_4_5"));
+        Assert.Equal(10, board.p2Count);
+        remove("Piecep1_3_2");
+        remove("Piecep1_5_0");
+        board.isP1Turn = false;
+        click(1, 0);
+        click(5, 0);
+        Assert.False(GameObject.Find("Piecep1_2_1") || GameObject.Find("Piecep1_4_1"));
+        Assert.Equal(10, board.p1Count);
     }
 
     [Fact]
