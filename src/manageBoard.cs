@@ -128,25 +128,23 @@ public class manageBoard : MonoBehaviour
             // must come from showValidMoves and be cleared by resetTileColors.
             if (clickedObject.GetComponent<Renderer>().material.color == Color.yellow) {
                 // Check if tile is highlighted for piece movement
-                string[] pieceNameParts = clickedObject.name.Split('_');
-                string[] pieceNameParts1 = selectedPiece.name.Split("_");
+                string[] tileNameParts = clickedObject.name.Split('_');
+                string[] pieceNameParts = selectedPiece.name.Split("_");
 
-                int x = int.Parse(pieceNameParts[1]);
-                int x1 = int.Parse(pieceNameParts1[1]);
-                // x1 is the x position of the selected piece
+                int x = int.Parse(tileNameParts[1]);
+                int pieceX = int.Parse(pieceNameParts[1]);
 
-                int y = int.Parse(pieceNameParts[2]);
-                int y1 = int.Parse(pieceNameParts1[2]);
-                // y1 is the y position of the selected piece
+                int y = int.Parse(tileNameParts[2]);
+                int pieceY = int.Parse(pieceNameParts[2]);
 
-                int newTileX = x1 - x;
-                int newTileY = y1 - y;
+                int deltaX = pieceX - x;
+                int deltaY = pieceY - y;
 
                 // remove a jumped opponent piece
                 if (isP1Turn){
                     
-                    if (newTileX == 2 || newTileX == -2){
-                        GameObject p2Piece = GameObject.Find($"Piecep2_{x + (newTileX / 2)}_{y + (newTileY / 2)}");
+                    if (deltaX == 2 || deltaX == -2){
+                        GameObject p2Piece = GameObject.Find($"Piecep2_{x + (deltaX / 2)}_{y + (deltaY / 2)}");
                         if (p2Piece != null)
                         {
                             Destroy(p2Piece);
@@ -155,11 +153,11 @@ public class manageBoard : MonoBehaviour
                             isP1Turn = false;
                             p2Count -= 1;
                         }
-                    } else if (newTileX == 4 || newTileX == -4){
+                    } else if (deltaX == 4 || deltaX == -4){
                         // A crowned piece's double jump goes back and then forward, over two
                         // pieces on the row behind it.
-                        Destroy(GameObject.Find($"Piecep2_{x + newTileX / 4}_{y - 1}"));
-                        Destroy(GameObject.Find($"Piecep2_{x + 3 * newTileX / 4}_{y - 1}"));
+                        Destroy(GameObject.Find($"Piecep2_{x + deltaX / 4}_{y - 1}"));
+                        Destroy(GameObject.Find($"Piecep2_{x + 3 * deltaX / 4}_{y - 1}"));
                         isP1Turn = false;
                         p2Count -= 2;
                     }
@@ -173,17 +171,17 @@ public class manageBoard : MonoBehaviour
                         GameObject.Find($"Piecep1_{x}_7").GetComponent<Piece>().isCrowned = true;
                     }
                 } else {
-                    if (newTileX == 2 || newTileX == -2){
-                        GameObject p1Piece = GameObject.Find($"Piecep1_{x + (newTileX / 2)}_{y + (newTileY / 2)}");
+                    if (deltaX == 2 || deltaX == -2){
+                        GameObject p1Piece = GameObject.Find($"Piecep1_{x + (deltaX / 2)}_{y + (deltaY / 2)}");
                         if (p1Piece != null)
                         {
                             Destroy(p1Piece);
                             isP1Turn = true;
                             p1Count -= 1;
                         }
-                    } else if (newTileX == 4 || newTileX == -4){
-                        Destroy(GameObject.Find($"Piecep1_{x + newTileX / 4}_{y + 1}"));
-                        Destroy(GameObject.Find($"Piecep1_{x + 3 * newTileX / 4}_{y + 1}"));
+                    } else if (deltaX == 4 || deltaX == -4){
+                        Destroy(GameObject.Find($"Piecep1_{x + deltaX / 4}_{y + 1}"));
+                        Destroy(GameObject.Find($"Piecep1_{x + 3 * deltaX / 4}_{y + 1}"));
                         isP1Turn = true;
                         p1Count -= 2;
                     }
@@ -219,11 +217,11 @@ public class manageBoard : MonoBehaviour
             }
         }
     }
-    private void spawnPiece(GameObject clickedObject, GameObject piecePrefab, int ply,bool crown = false){
+    private void spawnPiece(GameObject clickedObject, GameObject piecePrefab, int ply,bool isCrowned = false){
         //Spawn a piece on the clicked tile
-        string[] pieceNameParts = clickedObject.name.Split("_");
-        int x = int.Parse(pieceNameParts[1]);
-        int y = int.Parse(pieceNameParts[2]);
+        string[] tileNameParts = clickedObject.name.Split("_");
+        int x = int.Parse(tileNameParts[1]);
+        int y = int.Parse(tileNameParts[2]);
         Vector3 position = new Vector3(xOffset+x*Size,yOffset+y*Size, -0.1f);
         GameObject c = Instantiate(piecePrefab,position,Quaternion.identity);
         c.transform.localScale = new Vector3(Size/2f,Size/2f,1);
@@ -232,7 +230,7 @@ public class manageBoard : MonoBehaviour
         } else if (ply == 2) {
             c.name = $"Piecep2_{x}_{y}";
         }
-        c.GetComponent<Piece>().isCrowned = crown;
+        c.GetComponent<Piece>().isCrowned = isCrowned;
         platforms.Add(c);
     }
     public void showValidMoves(GameObject piece)
