@@ -73,7 +73,7 @@ public class manageBoard : MonoBehaviour
         // Create tile for each game tile
         for (int i = 0; i < boardSize; i++){
             for (int j = 0;j < boardSize; j++){
-                spawnTileWithPiece(i,j);
+                spawnTile(i,j);
             }
         }
         // Set up pieces on the board for player 1 and 2
@@ -81,7 +81,7 @@ public class manageBoard : MonoBehaviour
         spawnPieces(p2Pieces, p2PiecePrefab, 2);
     }
 
-    private void spawnPieces(int[,] piecePositions, GameObject piecePrefab, int ply){
+    private void spawnPieces(int[,] piecePositions, GameObject piecePrefab, int player){
         //Spawn a piece on the board for given series of positions
         for (int j = 0; j < piecePositions.GetLength(0); j++){
             int x = piecePositions[j,0];
@@ -89,26 +89,26 @@ public class manageBoard : MonoBehaviour
             // Pieces sit at z -0.1, in front of the tiles at z 0, so a click ray hits the piece
             // first.
             Vector3 position = new Vector3(xOffset+x*Size,yOffset+y*Size, -0.1f);
-            GameObject c = Instantiate(piecePrefab,position,Quaternion.identity);
-            c.transform.localScale = new Vector3(Size/2f,Size/2f,1);
-            if (ply == 1) {
-                c.name = $"Piecep1_{x}_{y}";
-            } else if (ply == 2) {
-                c.name = $"Piecep2_{x}_{y}";
+            GameObject piece = Instantiate(piecePrefab,position,Quaternion.identity);
+            piece.transform.localScale = new Vector3(Size/2f,Size/2f,1);
+            if (player == 1) {
+                piece.name = $"Piecep1_{x}_{y}";
+            } else if (player == 2) {
+                piece.name = $"Piecep2_{x}_{y}";
             }
-            platforms.Add(c);
+            platforms.Add(piece);
         }
     }
-    public void spawnTileWithPiece(int x, int y){
+    public void spawnTile(int x, int y){
         // Spawn a tile based on its position and name it 
         Vector3 position = new Vector3(xOffset + x*Size, yOffset+y*Size,0);
-        GameObject c = Instantiate(tile,position,Quaternion.identity);
+        GameObject newTile = Instantiate(tile,position,Quaternion.identity);
         // Tile scale is Size/4.1, while pieces use Size/2, so both scale with the board spacing.
-        c.transform.localScale = new Vector3(Size/4.1f,Size/4.1f,1); 
+        newTile.transform.localScale = new Vector3(Size/4.1f,Size/4.1f,1); 
         // Tiles where (x+y) is even are white; resetTileColors uses the same rule to restore them.
-        c.GetComponent<Renderer>().material.color = (x+y) %2 == 0 ? Color.white: Color.black;
-        c.name = $"Tile_{x}_{y}";
-        platforms.Add(c);
+        newTile.GetComponent<Renderer>().material.color = (x+y) %2 == 0 ? Color.white: Color.black;
+        newTile.name = $"Tile_{x}_{y}";
+        platforms.Add(newTile);
     }
     /// <summary>
     /// All board state is read from object names: "Tile_x_y", "Piecep1_x_y" and "Piecep2_x_y".
@@ -217,21 +217,21 @@ public class manageBoard : MonoBehaviour
             }
         }
     }
-    private void spawnPiece(GameObject clickedObject, GameObject piecePrefab, int ply,bool isCrowned = false){
+    private void spawnPiece(GameObject clickedObject, GameObject piecePrefab, int player,bool isCrowned = false){
         //Spawn a piece on the clicked tile
         string[] tileNameParts = clickedObject.name.Split("_");
         int x = int.Parse(tileNameParts[1]);
         int y = int.Parse(tileNameParts[2]);
         Vector3 position = new Vector3(xOffset+x*Size,yOffset+y*Size, -0.1f);
-        GameObject c = Instantiate(piecePrefab,position,Quaternion.identity);
-        c.transform.localScale = new Vector3(Size/2f,Size/2f,1);
-        if (ply == 1) {
-            c.name = $"Piecep1_{x}_{y}";
-        } else if (ply == 2) {
-            c.name = $"Piecep2_{x}_{y}";
+        GameObject piece = Instantiate(piecePrefab,position,Quaternion.identity);
+        piece.transform.localScale = new Vector3(Size/2f,Size/2f,1);
+        if (player == 1) {
+            piece.name = $"Piecep1_{x}_{y}";
+        } else if (player == 2) {
+            piece.name = $"Piecep2_{x}_{y}";
         }
-        c.GetComponent<Piece>().isCrowned = isCrowned;
-        platforms.Add(c);
+        piece.GetComponent<Piece>().isCrowned = isCrowned;
+        platforms.Add(piece);
     }
     public void showValidMoves(GameObject piece)
     {
