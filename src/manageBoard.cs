@@ -31,7 +31,7 @@ public class manageBoard : MonoBehaviour
     public bool isP1Turn = true;
     public int p2Count = 12;
     GameObject selectedPiece = null;
-    List<GameObject> platforms = new List<GameObject>();
+    List<GameObject> boardObjects = new List<GameObject>();
 
     public GameObject crown;
     public int p1Count = 12;
@@ -48,7 +48,7 @@ public class manageBoard : MonoBehaviour
     public void restart(){
         restartScreen.SetActive(false);
         //Destroy current game objects and set variables back to initial
-        DestroyAllPlatforms();
+        DestroyAllBoardObjects();
         selectedPiece = null;
         isP1Turn = true;
         // Both players start with 12 pieces, matching the 12 entries in each start array.
@@ -57,17 +57,17 @@ public class manageBoard : MonoBehaviour
         crown = null;
         setupBoard();
     }
-    private void DestroyAllPlatforms()
+    private void DestroyAllBoardObjects()
     {
-        // Destroy all platforms in game objects
-        foreach (GameObject platform in platforms)
+        // Destroy all board objects
+        foreach (GameObject boardObject in boardObjects)
         {
             // Also destroys spawned pieces, since those are added to the same list.
-            Destroy(platform);
+            Destroy(boardObject);
         }
 
-        // Clear the list of platforms
-        platforms.Clear();
+        // Clear the list of board objects
+        boardObjects.Clear();
     }
     public void setupBoard(){
         // Create tile for each game tile
@@ -96,7 +96,7 @@ public class manageBoard : MonoBehaviour
             } else if (player == 2) {
                 piece.name = $"Piecep2_{x}_{y}";
             }
-            platforms.Add(piece);
+            boardObjects.Add(piece);
         }
     }
     public void spawnTile(int x, int y){
@@ -108,7 +108,7 @@ public class manageBoard : MonoBehaviour
         // Tiles where (x+y) is even are white; resetTileColors uses the same rule to restore them.
         newTile.GetComponent<Renderer>().material.color = (x+y) %2 == 0 ? Color.white: Color.black;
         newTile.name = $"Tile_{x}_{y}";
-        platforms.Add(newTile);
+        boardObjects.Add(newTile);
     }
     /// <summary>
     /// All board state is read from object names: "Tile_x_y", "Piecep1_x_y" and "Piecep2_x_y".
@@ -231,7 +231,7 @@ public class manageBoard : MonoBehaviour
             piece.name = $"Piecep2_{x}_{y}";
         }
         piece.GetComponent<Piece>().isCrowned = isCrowned;
-        platforms.Add(piece);
+        boardObjects.Add(piece);
     }
     public void showValidMoves(GameObject piece)
     {
