@@ -340,15 +340,15 @@ public class manageBoard : MonoBehaviour
     }
 
     /// <summary>
-    /// With check true, the result means the square exists and holds no piece. With check false, it
-    /// means the square exists and holds no opponent piece, so !result is true for an opponent or
-    /// for an off-board square.
+    /// With includeOwnPieces true, the result means the square exists and holds no piece. With it
+    /// false, it means the square exists and holds no opponent piece, so !result is true for an
+    /// opponent or for an off-board square.
     /// </summary>
-    private bool isTileEmpty(int x, int y, bool check = true)
+    private bool isTileEmpty(int x, int y, bool includeOwnPieces = true)
     {
         // Check empty tile or opponent piece
         if (GameObject.Find($"Tile_{x}_{y}") != null) {
-            if (check) {
+            if (includeOwnPieces) {
                 return (GameObject.Find($"Piecep1_{x}_{y}") == null
                 && GameObject.Find($"Piecep2_{x}_{y}") == null);
             } else {
