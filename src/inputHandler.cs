@@ -17,11 +17,11 @@ public class inputHandler : MonoBehaviour
         // Input actions fire started, performed and canceled; acting only on started handles each
         // click once.
         if (!context.started) return;
-        var _ray = _mainCamera.ScreenPointToRay(Mouse.current.position.ReadValue());
+        var ray = _mainCamera.ScreenPointToRay(Mouse.current.position.ReadValue());
         // Uses a 2D ray hit, so only objects with a 2D collider can be clicked.
-        var h = Physics2D.GetRayIntersection(_ray);
-        if (!h.collider) { return; }
-        Logic.handleClicks(h.collider.gameObject);
+        var hit = Physics2D.GetRayIntersection(ray);
+        if (!hit.collider) { return; }
+        Logic.handleClicks(hit.collider.gameObject);
 
     }
 
