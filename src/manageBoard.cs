@@ -166,9 +166,9 @@ public class manageBoard : MonoBehaviour
                     spawnPiece(clickedObject, p1PiecePrefab, 1, selectedPiece.GetComponent<Piece>().isCrowned);
                     // Player 1 crowning
                     if (y == 7){
-                        crown = GameObject.Find($"Piecep1_{x}_7").transform.GetChild(0).gameObject;
+                        crown = GameObject.Find($"Piecep1_{x}_{y}").transform.GetChild(0).gameObject;
                         crown.SetActive(true);
-                        GameObject.Find($"Piecep1_{x}_7").GetComponent<Piece>().isCrowned = true;
+                        GameObject.Find($"Piecep1_{x}_{y}").GetComponent<Piece>().isCrowned = true;
                     }
                 } else {
                     if (deltaX == 2 || deltaX == -2){
@@ -188,9 +188,9 @@ public class manageBoard : MonoBehaviour
                     spawnPiece(clickedObject, p2PiecePrefab, 2, selectedPiece.GetComponent<Piece>().isCrowned);
                     // Player 2 crowning
                     if (y == 0){
-                        crown = GameObject.Find($"Piecep2_{x}_0").transform.GetChild(0).gameObject;
+                        crown = GameObject.Find($"Piecep2_{x}_{y}").transform.GetChild(0).gameObject;
                         crown.SetActive(true);
-                        GameObject.Find($"Piecep2_{x}_0").GetComponent<Piece>().isCrowned = true;
+                        GameObject.Find($"Piecep2_{x}_{y}").GetComponent<Piece>().isCrowned = true;
                     }
                 }
                 // The moved piece is rebuilt at the destination rather than moved, so its name
