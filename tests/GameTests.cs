@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The jobs and rules played through the host's own scene; one class, since the scene is shared.
+// The game and its rules played through the host's own scene; one class, since the scene is shared.
 public class GameTests
 {
     readonly manageBoard board = Host.Build();
